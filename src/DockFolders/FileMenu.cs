@@ -332,7 +332,12 @@ namespace DockFolders
 			{
 				this.InvalidPaths.Add(Environment.ExpandEnvironmentVariables("%TMP%").ToUpper());
 			}
-			this.InvalidPaths.Add(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86).ToUpper());
+			// Empty where the system has no such folder, as under Mono, and an empty prefix would
+			// ignore every path.
+			if (Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86).Length > 0)
+			{
+				this.InvalidPaths.Add(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86).ToUpper());
+			}
 			if (Environment.ExpandEnvironmentVariables("%ProgramW6432%").Length > 0)
 			{
 				this.InvalidPaths.Add(Environment.ExpandEnvironmentVariables("%ProgramW6432%").ToUpper());
