@@ -639,6 +639,8 @@ namespace DockFolders
 
             Leave += new EventHandler(Form1_Leave);
 
+            FormClosed += new FormClosedEventHandler(Form1_FormClosed);
+
             ResumeLayout(false);
         }
     }
