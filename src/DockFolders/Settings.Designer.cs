@@ -244,6 +244,7 @@ namespace DockFolders
             this.chkAutoNativate.Text = "Auto Navigation";
             this.chkAutoNativate.UseVisualStyleBackColor = true;
             this.chkAutoNativate.CheckedChanged += new System.EventHandler(this.chkAutoNativate_CheckedChanged_1);
+            this.chkAutoNativate.CheckedChanged += new System.EventHandler(this.chkAutoNativate_CheckedChanged);
             // 
             // chkFavorites
             // 
@@ -264,6 +265,7 @@ namespace DockFolders
             this.chkAutoUpdate.TabIndex = 20;
             this.chkAutoUpdate.Text = "Auto update to new versions";
             this.chkAutoUpdate.UseVisualStyleBackColor = true;
+            this.chkAutoUpdate.CheckedChanged += new System.EventHandler(this.chkAutoUpdate_CheckedChanged);
             // 
             // chkHotKey
             // 
@@ -284,6 +286,7 @@ namespace DockFolders
             this.chkCheckUpdates.TabIndex = 18;
             this.chkCheckUpdates.Text = "Check version updates";
             this.chkCheckUpdates.UseVisualStyleBackColor = true;
+            this.chkCheckUpdates.CheckedChanged += new System.EventHandler(this.chkCheckUpdates_CheckedChanged);
             // 
             // chkSound
             // 
