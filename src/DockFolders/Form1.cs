@@ -41,6 +41,9 @@ namespace DockFolders
             {
                 Program.ShowTip();
             }
+            // FileMenu read DynamicLoad before the options were loaded. Without it the menu stays
+            // not ready, so the first timer tick loads the folders.
+            DockMenu.bReady = DockMenu.CFG.DynamicLoad;
 
             Program.bMaster = DockMenu.CFG.Master;
 
