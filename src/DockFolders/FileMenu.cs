@@ -599,8 +599,8 @@ namespace DockFolders
 				{
 					num = 4;
 					// After 5 quiet seconds the menu stops taking input. It is rebuilt only after
-					// 10 quiet seconds. If the folder is dequeued sooner, no rebuild happens for
-					// it unless a new change queues it again.
+					// 10 quiet seconds; until then the folder goes back in the queue for a later
+					// tick.
 					if ((DateTime.Now - this.LastFolderUpdate).TotalSeconds > 5)
 					{
 						base.bReady = false;
@@ -610,6 +610,10 @@ namespace DockFolders
 						Stats.IncreaseCounter("FOLDERCHANGES", (long)1);
 						Log.logText("Rebuilding folders...");
 						this.LoadConfiguration();
+					}
+					else
+					{
+						this.FoldersToReparse.Enqueue(str);
 					}
 				}
 			}
