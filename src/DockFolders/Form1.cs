@@ -41,8 +41,8 @@ namespace DockFolders
             {
                 Program.ShowTip();
             }
-            // FileMenu read DynamicLoad before the options were loaded. Without it the menu stays
-            // not ready, so the first timer tick loads the folders.
+            // FileMenu set bReady from the default options. With DynamicLoad off in the settings
+            // file the menu starts not ready, so the first timer ticks load the folders.
             DockMenu.bReady = DockMenu.CFG.DynamicLoad;
 
             Program.bMaster = DockMenu.CFG.Master;
