@@ -68,6 +68,23 @@ public class Form1Tests
     }
 
     [Fact]
+    public void LeftClickOnTheTrayIconOpensTheMenu()
+    {
+        string sA = TestEnv.MakeTree("a.txt");
+        Form1 form = Start(TestEnv.Json(sA + "|Alpha"), "");
+        SystrayIcon tray = TestEnv.Get<SystrayIcon>(form, "SysTray");
+        long lBefore = Stats.GetCounter("SYSTRAY_CLICK");
+        TestEnv.Call(tray, "TrayIcon_MouseClick", tray, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+        Assert.False(form.DockMenu.bMenuVisible);
+        TestEnv.Call(tray, "TrayIcon_MouseClick", tray, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        Assert.True(form.DockMenu.bMenuVisible);
+        Assert.Equal(new[] { "Alpha" }, TestEnv.Labels(form.DockMenu, -1));
+        Assert.Equal(lBefore + 1, Stats.GetCounter("SYSTRAY_CLICK"));
+        form.Close();
+        form.Dispose();
+    }
+
+    [Fact]
     public void HotkeyMessageOpensTheMenuOnlyWhenEnabled()
     {
         string sA = TestEnv.MakeTree("a.txt");
