@@ -642,7 +642,9 @@ namespace DockFolders
 
             Leave += new EventHandler(Form1_Leave);
 
-            FormClosed += new FormClosedEventHandler(Form1_FormClosed);
+            // Mono's Application.Exit raises FormClosing but never FormClosed: the icon is
+            // dismounted as the form starts to close, once, on Windows and under Mono.
+            FormClosing += (sender, e) => Form1_FormClosed(sender, new FormClosedEventArgs(e.CloseReason));
 
             ResumeLayout(false);
         }

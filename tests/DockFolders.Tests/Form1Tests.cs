@@ -85,6 +85,20 @@ public class Form1Tests
     }
 
     [Fact]
+    public void ExitFromTheTrayMenuDismountsTheTrayIcon()
+    {
+        string sA = TestEnv.MakeTree("a.txt");
+        Form1 form = Start(TestEnv.Json(sA + "|Alpha"), "");
+        NotifyIcon icon = TestEnv.Get<NotifyIcon>(TestEnv.Get<SystrayIcon>(form, "SysTray"), "TrayIcon");
+        bool bDisposed = false;
+        icon.Disposed += delegate { bDisposed = true; };
+        // Exit is clicked once the message loop runs; Application.Exit then ends Application.Run.
+        form.Load += delegate { form.BeginInvoke(new MethodInvoker(icon.ContextMenu.MenuItems[2].PerformClick)); };
+        Application.Run(form);
+        Assert.True(bDisposed);
+    }
+
+    [Fact]
     public void HotkeyMessageOpensTheMenuOnlyWhenEnabled()
     {
         string sA = TestEnv.MakeTree("a.txt");
