@@ -292,7 +292,10 @@ namespace DockFolders
 		{
 			this.DeleteFolderSubscription("");
 			this.MonitorFolders.Clear();
-			this.FoldersToReparse.Clear();
+			lock (this.FoldersToReparse)
+			{
+				this.FoldersToReparse.Clear();
+			}
 		}
 
 		public void DeleteFolderSubscription(string sFolder)
@@ -311,6 +314,7 @@ namespace DockFolders
 					monitorFolders.Created -= new FileSystemEventHandler(this.OnFolderChange);
 					monitorFolders.Changed -= new FileSystemEventHandler(this.OnFolderChange);
 					monitorFolders.Deleted -= new FileSystemEventHandler(this.OnFolderChange);
+					monitorFolders.Dispose();
 					this.MonitorFolders.RemoveAt(i);
 				}
 			}
@@ -382,7 +386,10 @@ namespace DockFolders
 			{
 				this.Sugestions.Clear();
 			}
-			this.FoldersToReparse.Clear();
+			lock (this.FoldersToReparse)
+			{
+				this.FoldersToReparse.Clear();
+			}
 			this.DeleteAllSubscriptions();
 			int externalIcons = this.iDefaultFolderIcon;
 			bool flag = false;
@@ -522,11 +529,14 @@ namespace DockFolders
 			}
 			string directoryName = Path.GetDirectoryName(e.FullPath);
 			// Only the parent directory is queued, once, so a burst of changes in one folder
-			// causes a single check.
-			if (!this.FoldersToReparse.Contains(directoryName))
+			// causes a single check. Watcher events come on worker threads, so the queue is locked.
+			lock (this.FoldersToReparse)
 			{
-				Log.logText(string.Concat("Folder change detected in file [", e.FullPath, "]"));
-				this.FoldersToReparse.Enqueue(directoryName);
+				if (!this.FoldersToReparse.Contains(directoryName))
+				{
+					Log.logText(string.Concat("Folder change detected in file [", e.FullPath, "]"));
+					this.FoldersToReparse.Enqueue(directoryName);
+				}
 			}
 		}
 
@@ -547,7 +557,11 @@ namespace DockFolders
 			{
 				return;
 			}
-			string str = this.FoldersToReparse.Dequeue();
+			string str;
+			lock (this.FoldersToReparse)
+			{
+				str = this.FoldersToReparse.Dequeue();
+			}
 			if (!base.bReady)
 			{
 				return;
@@ -613,7 +627,10 @@ namespace DockFolders
 					}
 					else
 					{
-						this.FoldersToReparse.Enqueue(str);
+						lock (this.FoldersToReparse)
+						{
+							this.FoldersToReparse.Enqueue(str);
+						}
 					}
 				}
 			}
@@ -720,13 +737,14 @@ namespace DockFolders
 			if (strArrays.Length > 2)
 			{
 				str = strArrays[2];
-				this.sFilter = CFG.GetFolderOption(str, "filter", "*.*");
-				this.sOrder = CFG.GetFolderOption(str, "sortby", this.sOrder);
-				// A folder limit can lower the item count but never raise it above
-				// iMaxVerticalItems.
-				this.iVerticalLitems = Math.Min(int.Parse(CFG.GetFolderOption(str, "limit", this.iMaxVerticalItems.ToString())), this.iMaxVerticalItems);
-				this.bShowMore = CFG.GetFolderOption(str, "showmore", "true") == "true";
 			}
+			// A folder without options gets the defaults, not the last folder's options.
+			this.sFilter = CFG.GetFolderOption(str, "filter", "*.*");
+			this.sOrder = CFG.GetFolderOption(str, "sortby", "name");
+			// A folder limit can lower the item count but never raise it above
+			// iMaxVerticalItems.
+			this.iVerticalLitems = Math.Min(int.Parse(CFG.GetFolderOption(str, "limit", this.iMaxVerticalItems.ToString())), this.iMaxVerticalItems);
+			this.bShowMore = CFG.GetFolderOption(str, "showmore", "true") == "true";
 		}
 
 		private void SetFolderOptions(int iItemIndex)

@@ -337,7 +337,8 @@ namespace DockFolders
                 bMove = false;
             }
 
-            if (item != -1)
+            // Text and other data that are not files are ignored.
+            if (item != -1 && e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
 

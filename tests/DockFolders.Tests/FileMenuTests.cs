@@ -32,7 +32,7 @@ public class FileMenuTests
     {
         string sA = TestEnv.MakeTree("a1.txt", "a2.txt", ".hidden.txt", "sub/", "note.doc");
         string sB = TestEnv.MakeTree("b1.txt", "b2.txt", "b3.txt", "b4.txt", "b5.txt", "b6.txt");
-        string sC = TestEnv.MakeTree("c.txt");
+        string sC = TestEnv.MakeTree("c1.txt", "c2.txt", "c3.txt", "c4.txt");
         FileMenu fm = Menu(sA + "|Alpha|filter=*.txt", sB + "|Beta|sortby=date,limit=4", sC);
         Assert.Equal(new[] { "Alpha", "Beta", Path.GetFileName(sC) }, TestEnv.Labels(fm, -1));
 
@@ -44,6 +44,10 @@ public class FileMenuTests
         fm.ActivateItem(1, Point.Empty);
         Assert.Equal(new[] { "b6.txt", "b5.txt", "b4.txt", "More..." }, TestEnv.Labels(fm, 1));
         Assert.Equal(sB, ((GRItem)fm.MenuItems[TestEnv.IndexOf(fm, "More...")]).sItemInfo);
+
+        // A folder without options opened next keeps none of Beta's.
+        fm.ActivateItem(2, Point.Empty);
+        Assert.Equal(new[] { "c4.txt", "c3.txt", "c2.txt", "c1.txt" }, TestEnv.Labels(fm, 2));
     }
 
     [Fact]

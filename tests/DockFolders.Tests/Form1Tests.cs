@@ -153,6 +153,11 @@ public class Form1Tests
         Drop(form, Path.Combine(sSource, "inside.txt"), 0);
         Assert.True(File.Exists(Path.Combine(sSource, "inside.txt")));
         Assert.Equal(iErrors + 1, Log.iErrorCount);
+
+        // Text is not files: nothing happens.
+        DataObject text = new DataObject(DataFormats.Text, "some text");
+        TestEnv.Call(form, "Form1_DragDrop", form, new DragEventArgs(text, 0, 0, 0, DragDropEffects.All, DragDropEffects.Move));
+        Assert.Equal(iErrors + 1, Log.iErrorCount);
         form.Dispose();
     }
 }
