@@ -98,7 +98,7 @@ public static class AssemblyResolver
             return null;
         }
         Log.logInfo("Extrating DDL file:  " + DLLName);
-        var embeddedDLL = DLLName.Replace(".dll", "");
+        var embeddedDLL = System.Text.RegularExpressions.Regex.Replace(DLLName, @"\.dll", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         // Resource keys cannot contain dots, so "a.b.dll" is looked up as "a_b".
         embeddedDLL = embeddedDLL.Replace(".", "_");
         var obj =

@@ -120,12 +120,15 @@ public static class Log
                 Directory.CreateDirectory(Config.FilePath);
                 // The file is reopened for every line, so a file deleted by CropFile is recreated
                 // by the next line.
-                var f = File.AppendText(sFullpath);
-                f.WriteLine(sLine);
-                f.Flush();
-                // Size after this line is written; CropFile compares it against iCropSize.
-                long tam = f.BaseStream.Length;
-                f.Close();
+                long tam;
+                using (var f = File.AppendText(sFullpath))
+                {
+                    f.WriteLine(sLine);
+                    f.Flush();
+                    // Size after this line is written; CropFile compares it against iCropSize.
+                    tam = f.BaseStream.Length;
+                    f.Close();
+                }
                 if (Config.bAutoCrop)
                     CropFile(sFullpath, tam);
                 if (Config.iReportToServer > 0)
@@ -142,7 +145,7 @@ public static class Log
         }
         catch (Exception e)
         {            
-            Console.WriteLine(e.InnerException);
+            Console.WriteLine(e);
         }
     }
 
@@ -243,7 +246,7 @@ public static class Log
         }
         if (w32ex != null)
         {
-            errCode = w32ex.ErrorCode;
+            errCode = w32ex.NativeErrorCode;
         }
 
         // Falls back to the exception's HRESULT when there is no Win32 code, so the error info
@@ -390,7 +393,7 @@ public static class Log
         }
         catch (Exception e)
         {
-            Console.WriteLine(e.InnerException);
+            Console.WriteLine(e);
         }
     }
 
@@ -399,9 +402,9 @@ public static class Log
         Log.Config.LogLevel=Level;
         if (Log.Config.LogLevel >= global::Log.Config.LogLevels.Intensive)
         {
-            // Each call at Intensive triples the crop size again, so repeated calls keep raising
-            // it: 32000000 becomes 96000000, then 288000000.
-            Log.Config.iCropSize *= 3;
+            // At Intensive the crop size is three times the default, 96000000, however often the
+            // level is set.
+            Log.Config.iCropSize = 32000000 * 3;
         }
         logInfo("Log level set to "+Level.ToString());
     }

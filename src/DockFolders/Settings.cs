@@ -147,9 +147,8 @@ namespace DockFolders
 
         private void CheckLimits()
         {
-            // Add stays enabled while there are 9 or fewer entries, so one more can still be added
-            // at 9.
-            if (ConfiguredFolders.Count > 9)
+            // Add is disabled once MAXCONFIGFOLDERS entries are listed.
+            if (ConfiguredFolders.Count >= MAXCONFIGFOLDERS)
                 btnAddFolder.Enabled = false;
             else btnAddFolder.Enabled = true;
             // The tooltip ties animation level to manual mode, so the bar is locked while auto

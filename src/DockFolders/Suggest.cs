@@ -162,7 +162,7 @@ namespace DockFolders
                 try
                 {
                     if (line.Length == 0) continue;
-                    string[] aParts = line.Split(';');
+                    string[] aParts = line.Split(new char[] { ';' }, 2);
 
                     // The count comes before the first ';' and the path after it. A line that
                     // fails to parse is logged and skipped, and the rest still loads.

@@ -56,8 +56,12 @@ namespace DockFolders // Here you should import all the Strings created in all t
             Assembly _assembly = Assembly.GetExecutingAssembly();
             ResourceManager _resourceManager = new ResourceManager(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name+".Properties.Resources", _assembly);
             // Resource names take the form "i18m_" plus the code plus ".txt"; GetObject returns
-            // null for an unknown language, and decoding that null throws.
+            // null for an unknown language, which then stays unloaded.
             byte[] abData = (byte[])_resourceManager.GetObject("i18m_" + sLang + ".txt");
+            if (abData == null)
+            {
+                return;
+            }
             // Decoded with the system's default ANSI code page, so resource files must be saved in
             // that encoding.
             string res = System.Text.Encoding.Default.GetString(abData);

@@ -180,6 +180,14 @@ public class LogTests
         Assert.True(TestEnv.WaitFor(() => File.Exists(sFile) && File.ReadAllText(sFile).Contains("line 12 ")));
         Assert.True(new FileInfo(sFile).Length <= 300);
         Assert.DoesNotContain("line 0 ", File.ReadAllText(sFile));
+
+        // Setting Intensive again and again keeps a crop size that holds the log.
+        Log.Config.iCropSize = iCropSize;
+        for (int i = 0; i < 5; i++)
+            Log.SetLogLevel(Log.Config.LogLevels.Intensive);
+        Log.Config.LogLevel = Log.Config.LogLevels.High;
+        Log.logInfo("after the levels");
+        Assert.True(TestEnv.WaitFor(() => File.Exists(sFile) && File.ReadAllText(sFile).Contains("after the levels")));
         Log.Config.iCropSize = iCropSize;
     }
 }

@@ -90,6 +90,15 @@ public class DialogTests
         dlg.Close();
     }
 
+    [Fact]
+    public void TranslatingToALanguageWithNoStringsKeepsTheForm()
+    {
+        Form form = new Form();
+        typeof(FileMenu).Assembly.GetType("DockFolders.i18n").GetMethod("TranslateForm").Invoke(null, new object[] { "he", form });
+        Assert.Equal(RightToLeft.Yes, form.RightToLeft);
+        form.Dispose();
+    }
+
     static string Accept(FileMenu fm, string sEntry, bool bOK, System.Action<frmFolderOptions> edit)
     {
         frmFolderOptions dlg = new frmFolderOptions(ref fm, sEntry);
