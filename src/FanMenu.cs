@@ -101,6 +101,7 @@ public class FanMenu
         // DPIRatio is logical over physical pixels, e.g. 96/144 = 0.667 at 150% scaling; every
         // screen-size value below is divided by it and every mouse position multiplied by it.
         DPIRatio = (float)96 / WinAPI.GetDeviceCaps(sDC, (int)DeviceCap.LOGPIXELSX);
+        WinAPI.ReleaseDC(IntPtr.Zero, sDC);
         Log.logInfo("Screen info=> DPI ratio=" + DPIRatio + " WorkingArea:" + System.Windows.Forms.Screen.PrimaryScreen.WorkingArea);
     }
 
@@ -176,6 +177,7 @@ public class FanMenu
     {
         IntPtr sDC = WinAPI.GetDC(IntPtr.Zero);
         DPIRatio = (float)96 / WinAPI.GetDeviceCaps(sDC, (int)DeviceCap.LOGPIXELSX);
+        WinAPI.ReleaseDC(IntPtr.Zero, sDC);
         // Dividing by DPIRatio scales the working area by the DPI factor: at 0.667, a
         // 1280-pixel-wide area becomes 1919, so the window covers the whole working area once DPI
         // awareness is on.
@@ -423,6 +425,7 @@ public class FanMenu
         ScreenBitmap = new Bitmap(rct.Width, rct.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
         Graphics gr = Graphics.FromImage(ScreenBitmap);
         gr.CopyFromScreen(rct.X, rct.Y, 0, 0, rct.Size);
+        gr.Dispose();
         // -1 marks the pixel signature as out of date after a new screen capture.
         lLastPixelSignature = -1;
 
@@ -515,6 +518,7 @@ public class FanMenu
             Pen pn = new Pen(Brushes.DarkBlue);
             pn.Width = 3;
             g.DrawBezier(pn, Ch_Start, Ch_Mid, Pt_Mid, Pt_Start);
+            pn.Dispose();
         }
         else
             g.DrawBezier(Pens.Gray, Ch_Start, Ch_Mid, Pt_Mid, Pt_Start);

@@ -208,10 +208,14 @@ public class GRItem : TreeItem
 
         // This bitmap is used only to get a Graphics for measuring the label.
         var f = new Bitmap(32, 32);
+        if (fnt != null)
+            fnt.Dispose();
         // The font size is capped at 14 whatever the configuration asks for.
         fnt = new Font(CFG.LabelFontFace, Math.Min(CFG.LabelFontSize, 14));
         Graphics dmy = Graphics.FromImage(f);
         TextSize = dmy.MeasureString(this.sLabel, fnt);
+        dmy.Dispose();
+        f.Dispose();
 
         this.rctIcon = new Rectangle(0, 0, iItemIcon.Width, iItemIcon.Height);
 
@@ -269,6 +273,7 @@ public class GRItem : TreeItem
 
                 var shadowImg = GFuncs.CreateShadow(f, this.fShadowTransparency);
                 gc.DrawImage(shadowImg, this.pShadowShift);
+                shadowImg.Dispose();
             }
 
             gc.DrawIconUnstretched(iItemIcon, this.rctIcon);
@@ -292,6 +297,7 @@ public class GRItem : TreeItem
 
                 Bitmap shadowImg = GFuncs.CreateShadow(f, this.fShadowTransparency);
                 gc.DrawImage(shadowImg, this.pShadowShift);
+                shadowImg.Dispose();
             }
 
             if (this.iInflateOver > 0)
@@ -327,13 +333,16 @@ public class GRItem : TreeItem
                 gc.DrawIconUnstretched(iItemIcon, NewRect);
                 var shadowImg = GFuncs.CreateShadow(f, this.fShadowTransparency);
                 gc.DrawImage(shadowImg, this.pShadowShift);
+                shadowImg.Dispose();
             }
 
             gc.DrawIconUnstretched(iItemIcon, NewRect);
         }
 
         // Only the folded views are turned grey. The idle folded view draws no label at all.
-        f = GFuncs.MakeGrayscale3(f);
+        Bitmap fColor = f;
+        f = GFuncs.MakeGrayscale3(fColor);
+        fColor.Dispose();
 
         // The folded view is shifted left by icon width + 3 + margin, so a 32-pixel icon gives
         // -45. Its rotation point is the unshifted icon centre.
@@ -357,6 +366,7 @@ public class GRItem : TreeItem
                     this.DrawLabel(NewRect.X + NewRect.Width + iSeparation, this.iMarginRotationY + ((NewRect.Height - (int)TextSize.Height) / 2) + 1, this.sLabel, gc, true);
                 Bitmap shadowImg = GFuncs.CreateShadow(f, this.fShadowTransparency);
                 gc.DrawImage(shadowImg, this.pShadowShift);
+                shadowImg.Dispose();
             }
 
             if (this.iInflateOver > 0)

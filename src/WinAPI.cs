@@ -12,6 +12,9 @@ public static class WinAPI
     [DllImport("user32.dll")]
     public static extern IntPtr GetDC(IntPtr hWnd);
 
+    [DllImport("user32.dll")]
+    public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
     [DllImport("gdi32.dll")]
     public static extern int GetDeviceCaps(IntPtr hdc, int nIndex);
 }

@@ -19,6 +19,11 @@ void *GetDC(void *hWnd)
     return (void *)1;
 }
 
+int ReleaseDC(void *hWnd, void *hDC)
+{
+    return 1;
+}
+
 int GetDeviceCaps(void *hdc, int nIndex)
 {
     return nIndex == LOGPIXELSX ? 96 : 0;
