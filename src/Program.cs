@@ -57,6 +57,7 @@ public static class Log
         public static string AppName;
         public static bool bAutoCrop;
         public static int iCropSize;
+        public const int iDefaultCropSize = 32000000;
 
         public static string FilePath = "";
 
@@ -127,7 +128,6 @@ public static class Log
                     f.Flush();
                     // Size after this line is written; CropFile compares it against iCropSize.
                     tam = f.BaseStream.Length;
-                    f.Close();
                 }
                 if (Config.bAutoCrop)
                     CropFile(sFullpath, tam);
@@ -402,9 +402,9 @@ public static class Log
         Log.Config.LogLevel=Level;
         if (Log.Config.LogLevel >= global::Log.Config.LogLevels.Intensive)
         {
-            // At Intensive the crop size is three times the default, 96000000, however often the
-            // level is set.
-            Log.Config.iCropSize = 32000000 * 3;
+            // At Intensive the crop size is three times the default, however often the level is
+            // set.
+            Log.Config.iCropSize = Log.Config.iDefaultCropSize * 3;
         }
         logInfo("Log level set to "+Level.ToString());
     }
@@ -423,7 +423,7 @@ public static class Log
 
         Log.Config.AppName = "logging";
         Log.Config.bAutoCrop = true;
-        Log.Config.iCropSize = 32000000;
+        Log.Config.iCropSize = Log.Config.iDefaultCropSize;
         // Keeps a path set before the first log call; otherwise logs go next to the executing
         // assembly.
         if (Log.Config.FilePath.Length == 0)
