@@ -124,10 +124,14 @@ public class Form1Tests
     /// </summary>
     static void Drop(Form1 form, string sFile, int iKeyState)
     {
+        Drop(form, new DataObject(DataFormats.FileDrop, new[] { sFile }), iKeyState);
+    }
+
+    static void Drop(Form1 form, DataObject data, int iKeyState)
+    {
         form.DockMenu.bDragInProgress = true;
         form.DockMenu.SetHighlightedItem(-1);
         form.DockMenu.SetHighlightedItem(0);
-        DataObject data = new DataObject(DataFormats.FileDrop, new[] { sFile });
         TestEnv.Call(form, "Form1_DragDrop", form, new DragEventArgs(data, iKeyState, 0, 0, DragDropEffects.All, DragDropEffects.Move));
     }
 
@@ -155,8 +159,7 @@ public class Form1Tests
         Assert.Equal(iErrors + 1, Log.iErrorCount);
 
         // Text is not files: nothing happens.
-        DataObject text = new DataObject(DataFormats.Text, "some text");
-        TestEnv.Call(form, "Form1_DragDrop", form, new DragEventArgs(text, 0, 0, 0, DragDropEffects.All, DragDropEffects.Move));
+        Drop(form, new DataObject(DataFormats.Text, "some text"), 0);
         Assert.Equal(iErrors + 1, Log.iErrorCount);
         form.Dispose();
     }
