@@ -95,7 +95,7 @@ namespace DockFolders
 		private void AddRecursiveFolders(string sFolder, int iParent = -1, int iDeep = 0)
 		{
 			int iCount = 0;
-			bool point;
+			bool bIsFolder;
 			// The pending flag is cleared first, so a later activation does not scan this folder
 			// again, even when the scan below stops on depth or an error.
 			if (iParent != -1)
@@ -109,39 +109,37 @@ namespace DockFolders
 			try
 			{
 				DirectoryInfo directoryInfo = new DirectoryInfo(sFolder);
-				FileSystemInfo[] directories = directoryInfo.GetDirectories();
+				FileSystemInfo[] Entries = directoryInfo.GetDirectories();
 				// Files are merged in only when the folder has fewer subfolders than the item
 				// limit. Otherwise the level lists subfolders alone, and the limit below trims
 				// them.
-				if (directories.Length < this.iVerticalLitems)
+				if (Entries.Length < this.iVerticalLitems)
 				{
-					List<FileSystemInfo> fileSystemInfos = directories.ToList<FileSystemInfo>();
-					fileSystemInfos.AddRange(directoryInfo.GetFiles(this.sFilter));
-					directories = fileSystemInfos.ToArray();
+					List<FileSystemInfo> EntryList = Entries.ToList();
+					EntryList.AddRange(directoryInfo.GetFiles(this.sFilter));
+					Entries = EntryList.ToArray();
 				}
-				IOrderedEnumerable<FileSystemInfo> fileSystemInfo0 = from f in directories
+				IOrderedEnumerable<FileSystemInfo> SortedEntries = from f in Entries
 				orderby f.Name
 				select f;
-				string str = this.sOrder;
-				string str1 = str;
-				if (str != null)
+				if (this.sOrder != null)
 				{
 					// "date" and "dateasc" put the newest first, "datedes" puts the oldest first,
 					// and "name" and "nameasc" sort Z to A. Any other value, such as "namedes",
 					// keeps the A to Z order set above.
-					if (str1 != "dateasc" && str1 != "date")
+					if (this.sOrder != "dateasc" && this.sOrder != "date")
 					{
-						if (str1 == "datedes")
+						if (this.sOrder == "datedes")
 						{
-							fileSystemInfo0 = from f in directories
+							SortedEntries = from f in Entries
 							orderby f.LastWriteTime
 							select f;
 						}
 						else
 						{
-							if (str1 == "nameasc" || str1 == "name")
+							if (this.sOrder == "nameasc" || this.sOrder == "name")
 							{
-								fileSystemInfo0 = from f in directories
+								SortedEntries = from f in Entries
 								orderby f.Name descending
 								select f;
 							}
@@ -149,33 +147,33 @@ namespace DockFolders
 					}
 					else
 					{
-						fileSystemInfo0 = from f in directories
+						SortedEntries = from f in Entries
 						orderby f.LastWriteTime descending
 						select f;
 					}
 				}
 				// OrderBy is a stable sort, so this pass moves directories ahead of files and
 				// keeps the name or date order chosen above within each group.
-				fileSystemInfo0 = from f in fileSystemInfo0
+				SortedEntries = from f in SortedEntries
 				orderby f.Attributes & FileAttributes.Directory descending
 				select f;
-				foreach (FileSystemInfo fileSystemInfo1 in fileSystemInfo0)
+				foreach (FileSystemInfo Entry in SortedEntries)
 				{
-					if (!this.IsValidFileName(fileSystemInfo1.FullName) && CFG.IgnoreSystemFolders)
+					if (!this.IsValidFileName(Entry.FullName) && CFG.IgnoreSystemFolders)
 					{
 						continue;
 					}
-					if ((fileSystemInfo1.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden && !CFG.ShowHidden)
+					if ((Entry.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden && !CFG.ShowHidden)
 					{
 						continue;
 					}
-					if ((fileSystemInfo1.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
+					if ((Entry.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
 					{
-						point = true;
+						bIsFolder = true;
 					}
 					else
 					{
-						point = false;
+						bIsFolder = false;
 					}
 					iCount++;
 					// The count is raised before this check, so at most iVerticalLitems - 1 real
@@ -193,59 +191,59 @@ namespace DockFolders
 							break;
 						}
 					}
-					else if (point)
+					else if (bIsFolder)
 					{
 						// With IgnoreInfoFiles set, names starting with '.' are skipped. Such
 						// entries still used up a slot in iCount above.
-						if (!CFG.IgnoreInfoFiles || fileSystemInfo1.Name.Substring(0, 1) != ".")
+						if (!CFG.IgnoreInfoFiles || Entry.Name.Substring(0, 1) != ".")
 						{
 							// At the last allowed level a folder is added with the "more" icon and
 							// no children, so opening it can only navigate to it.
 							if (iDeep >= this.iMaxLevels - 1)
 							{
-								this.AddMenuItem(fileSystemInfo1.FullName, fileSystemInfo1.Name, this.MoreIcon, iParent);
+								this.AddMenuItem(Entry.FullName, Entry.Name, this.MoreIcon, iParent);
 							}
 							else
 							{
-								int menuItem = this.AddMenuItem(fileSystemInfo1.FullName, fileSystemInfo1.Name, base.FolderIcon, iParent);
+								int iMenuItem = this.AddMenuItem(Entry.FullName, Entry.Name, base.FolderIcon, iParent);
 								if (!CFG.DynamicLoad)
 								{
 									System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
 									stopwatch.Restart();
 									stopwatch.Start();
-									this.AddRecursiveFolders(fileSystemInfo1.FullName, menuItem, iDeep + 1);
+									this.AddRecursiveFolders(Entry.FullName, iMenuItem, iDeep + 1);
 									if (iDeep < 2)
 									{
 										stopwatch.Stop();
 										TimeSpan elapsed = stopwatch.Elapsed;
 										// Only levels 0 and 1 are timed and logged, which keeps
 										// the log to one line per upper folder.
-										Log.logInfo(string.Format("--{0:00}:{1:00}:{2:00}.{3:00}", new object[] { elapsed.Hours, elapsed.Minutes, elapsed.Seconds, elapsed.Milliseconds / 10 }) + " spend in folder " + fileSystemInfo1.FullName);
+										Log.logInfo(string.Format("--{0:00}:{1:00}:{2:00}.{3:00}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds, elapsed.Milliseconds / 10) + " spend in folder " + Entry.FullName);
 									}
 								}
 								else
 								{
-									(base.MenuItems[menuItem] as GRItem).bDevelopChildrenPending = true;
-									if (GFuncs.IsEmptyFolder(fileSystemInfo1.FullName))
+									(base.MenuItems[iMenuItem] as GRItem).bDevelopChildrenPending = true;
+									if (GFuncs.IsEmptyFolder(Entry.FullName))
 									{
-										(base.MenuItems[menuItem] as GRItem).iItemIcon = this.MoreIcon;
+										(base.MenuItems[iMenuItem] as GRItem).iItemIcon = this.MoreIcon;
 									}
 								}
 							}
 						}
 					}
-					else if (!CFG.IgnoreInfoFiles || fileSystemInfo1.Name.Substring(0, 1) != ".")
+					else if (!CFG.IgnoreInfoFiles || Entry.Name.Substring(0, 1) != ".")
 					{
-						this.AddFileItem(fileSystemInfo1.FullName, fileSystemInfo1.Name, iParent);
+						this.AddFileItem(Entry.FullName, Entry.Name, iParent);
 					}
 				}
 				// When nothing was listed, the parent's icon changes and Undress runs on it.
 				// Hidden, filtered and ignored entries do not count towards iCount.
 				if (iCount == 0 && iParent != -1 && !CFG.DynamicLoad)
 				{
-					GRItem iItemIcon = (GRItem)base.MenuItems[iParent];
-					iItemIcon.iItemIcon = this.MoreIcon;
-					iItemIcon.Undress();
+					GRItem ParentItem = (GRItem)base.MenuItems[iParent];
+					ParentItem.iItemIcon = this.MoreIcon;
+					ParentItem.Undress();
 				}
 			}
 			catch (Exception exception)
@@ -302,19 +300,19 @@ namespace DockFolders
 		{
 			// The loop walks backwards so RemoveAt does not shift entries that have not been
 			// visited yet.
-			for (int i = this.MonitorFolders.Count<FileSystemWatcher>() - 1; i >= 0; i--)
+			for (int i = this.MonitorFolders.Count() - 1; i >= 0; i--)
 			{
-				FileSystemWatcher monitorFolders = this.MonitorFolders[i];
+				FileSystemWatcher Watcher = this.MonitorFolders[i];
 				// An empty folder name matches every watcher, which is how DeleteAllSubscriptions
 				// removes them all.
-				if (monitorFolders.Path == sFolder || sFolder.Length == 0)
+				if (Watcher.Path == sFolder || sFolder.Length == 0)
 				{
-					monitorFolders.EnableRaisingEvents = false;
-					monitorFolders.Changed -= new FileSystemEventHandler(this.OnFolderChange);
-					monitorFolders.Created -= new FileSystemEventHandler(this.OnFolderChange);
-					monitorFolders.Changed -= new FileSystemEventHandler(this.OnFolderChange);
-					monitorFolders.Deleted -= new FileSystemEventHandler(this.OnFolderChange);
-					monitorFolders.Dispose();
+					Watcher.EnableRaisingEvents = false;
+					Watcher.Changed -= new FileSystemEventHandler(this.OnFolderChange);
+					Watcher.Created -= new FileSystemEventHandler(this.OnFolderChange);
+					Watcher.Changed -= new FileSystemEventHandler(this.OnFolderChange);
+					Watcher.Deleted -= new FileSystemEventHandler(this.OnFolderChange);
+					Watcher.Dispose();
 					this.MonitorFolders.RemoveAt(i);
 				}
 			}
@@ -377,7 +375,7 @@ namespace DockFolders
 			this.bBuildingMenu = true;
 			base.bReady = false;
 			Log.logInfo("Loading configuration and reescaning folders...");
-			Stats.IncreaseCounter("CONFIGLOAD", (long)1);
+			Stats.IncreaseCounter("CONFIGLOAD", 1);
 			// bReady stays false from here until the rebuild ends, so clicks and folder events are
 			// ignored while items are replaced.
 			base.ClearMenu();
@@ -391,56 +389,55 @@ namespace DockFolders
 				this.FoldersToReparse.Clear();
 			}
 			this.DeleteAllSubscriptions();
-			int externalIcons = this.iDefaultFolderIcon;
-			bool flag = false;
+			int iFolderIcon = this.iDefaultFolderIcon;
+			bool bRC = false;
 			try
 			{
 				for (int i = 0; i < CFG.SourceFolders.Length; i++)
 				{
 					try
 					{
-						string[] strArrays = CFG.SourceFolders[i].Split(new Char[] { '|' });
-						bool flag1 = false;
+						string[] FolderParts = CFG.SourceFolders[i].Split(new Char[] { '|' });
+						bool bContentsOnTop = false;
 						// When there is one plain source folder and no favourites, its contents
 						// become the top level. If it yields no items, it falls back to a single
 						// folder entry.
-						if (strArrays.Length == 1 && CFG.SourceFolders.Length == 1 && this.Sugestions.GetTopEntries().Count == 0)
+						if (FolderParts.Length == 1 && CFG.SourceFolders.Length == 1 && this.Sugestions.GetTopEntries().Count == 0)
 						{
-							this.AddTopFolderItem(Environment.ExpandEnvironmentVariables(strArrays[0]), -1, "");
+							this.AddTopFolderItem(Environment.ExpandEnvironmentVariables(FolderParts[0]), -1, "");
 							if (base.MenuItems.Count > 0)
 							{
-								flag1 = true;
+								bContentsOnTop = true;
 							}
 						}
-						if (!flag1)
+						if (!bContentsOnTop)
 						{
-							string str = "";
-							string str1 = "";
-							if (strArrays.Length > 1)
+							string sLabel = "";
+							string sOptions = "";
+							if (FolderParts.Length > 1)
 							{
-								str = strArrays[1];
+								sLabel = FolderParts[1];
 							}
 							else
 							{
-								str = Path.GetFileNameWithoutExtension(strArrays[0]);
+								sLabel = Path.GetFileNameWithoutExtension(FolderParts[0]);
 							}
-							if (strArrays.Length > 2)
+							if (FolderParts.Length > 2)
 							{
-								str1 = strArrays[2];
+								sOptions = FolderParts[2];
 							}
-							int num = externalIcons;
 							// The icon option is taken modulo the number of loaded icons. With 10
 							// icons, "13" selects index 3. A non-numeric value throws, and the
 							// catch below skips only this folder.
-							num = int.Parse(CFG.GetFolderOption(str1, "icon", externalIcons.ToString())) % this.FolderIconList.Count<KeyValuePair<string, Icon>>();
-							int menuItem = this.AddMenuItem(Environment.ExpandEnvironmentVariables(strArrays[0]), str, this.FolderIconList.ElementAt<KeyValuePair<string, Icon>>(num).Value, -1);
-							(base.MenuItems[menuItem] as GRItem).bDevelopChildrenPending = true;
+							int iIcon = int.Parse(CFG.GetFolderOption(sOptions, "icon", iFolderIcon.ToString())) % this.FolderIconList.Count();
+							int iMenuItem = this.AddMenuItem(Environment.ExpandEnvironmentVariables(FolderParts[0]), sLabel, this.FolderIconList.ElementAt(iIcon).Value, -1);
+							(base.MenuItems[iMenuItem] as GRItem).bDevelopChildrenPending = true;
 							if (CFG.UseSourceColors)
 							{
 								// With source colours on, each following folder gets the next
 								// default icon index, wrapping after 10.
-								externalIcons++;
-								externalIcons = externalIcons % 10;
+								iFolderIcon++;
+								iFolderIcon = iFolderIcon % 10;
 							}
 						}
 					}
@@ -457,20 +454,20 @@ namespace DockFolders
 				}
 				base.CalculatePositions(0);
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				Log.logError(exception1, "");
+				Log.logError(exception, "");
 			}
 			base.bReady = true;
 			this.bBuildingMenu = false;
 			Log.logInfo("End loading. Ready to user interactions...");
 			this.bSendPerformance = false;
-			return flag;
+			return bRC;
 		}
 
 		private void LoadIcons()
 		{
-			int num = 0;
+			int iCount = 0;
 			ResourceManager resourceManager = new ResourceManager("DockFolders.Properties.Resources", Assembly.GetExecutingAssembly());
 			// The dummy lookup makes the manager load its resources before GetResourceSet is asked
 			// for the culture set.
@@ -486,13 +483,13 @@ namespace DockFolders
 				}
 				if (dictionaryEntry.Key.ToString() == "folder1")
 				{
-					this.iDefaultFolderIcon =  this.FolderIconList.Count<KeyValuePair<string, Icon>>();
+					this.iDefaultFolderIcon = this.FolderIconList.Count();
 				}
 				// Icons are scaled by DPIRatio. The process is marked DPI aware in the constructor
 				// before this runs.
 				Icon icon = GFuncs.ResizeIcon((Icon)dictionaryEntry.Value, base.DPIRatio);
 				this.FolderIconList.Add(dictionaryEntry.Key.ToString(), icon);
-				num++;
+				iCount++;
 			}
 			// Icons are re-sorted by key, so an icon index refers to sorted key order.
 			// iDefaultFolderIcon is looked up again after the sort and is -1 when there is no
@@ -500,20 +497,16 @@ namespace DockFolders
 			this.FolderIconList = (
 				from x in this.FolderIconList
 				orderby x.Key
-				select x).ToDictionary<KeyValuePair<string, Icon>, string, Icon>((KeyValuePair<string, Icon> x) => {
-				return x.Key;
-			}, (KeyValuePair<string, Icon> x) => {
-				return x.Value;
-			});
-			this.iDefaultFolderIcon = this.FolderIconList.Keys.ToList<string>().IndexOf("folder1");
+				select x).ToDictionary(x => x.Key, x => x.Value);
+			this.iDefaultFolderIcon = this.FolderIconList.Keys.ToList().IndexOf("folder1");
 			resourceSet.Close();
 			resourceManager.ReleaseAllResources();
-			Log.logText(string.Concat("icons found=", num.ToString()));
+			Log.logText(string.Concat("icons found=", iCount.ToString()));
 		}
 
 		private void OnFolderChange(object sender, FileSystemEventArgs e)
 		{
-			FileSystemWatcher fileSystemWatcher = (FileSystemWatcher)sender;
+			FileSystemWatcher Watcher = (FileSystemWatcher)sender;
 			// Any event, even an ignored one, pushes back the quiet period that ReparseTimer waits
 			// for.
 			this.LastFolderUpdate = DateTime.Now;
@@ -523,7 +516,7 @@ namespace DockFolders
 			}
 			// Depth is the number of backslashes in the path after the watcher's root. Changes
 			// deeper than iMaxLevels are ignored, as are paths in the ignore list.
-			if (e.FullPath.Substring(fileSystemWatcher.Path.Length).Count<char>((char f) => f == '\\') > this.iMaxLevels || !this.IsValidFileName(e.FullPath))
+			if (e.FullPath.Substring(Watcher.Path.Length).Count(f => f == '\\') > this.iMaxLevels || !this.IsValidFileName(e.FullPath))
 			{
 				return;
 			}
@@ -547,8 +540,8 @@ namespace DockFolders
 		/// </summary>
 		private void ReparseTimer(object sender, EventArgs e)
 		{
-			int num = 0;
-			int num1 = 0;
+			int iStep = 0;
+			int iLoop = 0;
 			if (this.FoldersToReparse.Count == 0)
 			{
 				return;
@@ -557,10 +550,10 @@ namespace DockFolders
 			{
 				return;
 			}
-			string str;
+			string sFolder;
 			lock (this.FoldersToReparse)
 			{
-				str = this.FoldersToReparse.Dequeue();
+				sFolder = this.FoldersToReparse.Dequeue();
 			}
 			if (!base.bReady)
 			{
@@ -568,50 +561,50 @@ namespace DockFolders
 			}
 			try
 			{
-				num = 1;
-				bool flag = false;
-				num1 = 0;
-				while (num1 < base.MenuItems.Count)
+				iStep = 1;
+				bool bFound = false;
+				iLoop = 0;
+				while (iLoop < base.MenuItems.Count)
 				{
-					if ((base.MenuItems[num1] as GRItem).sItemInfo != str)
+					if ((base.MenuItems[iLoop] as GRItem).sItemInfo != sFolder)
 					{
-						num1++;
+						iLoop++;
 					}
 					else
 					{
-						flag = true;
+						bFound = true;
 						break;
 					}
 				}
-				num = 2;
-				if (!flag)
+				iStep = 2;
+				if (!bFound)
 				{
 					// Each raw config entry is prefix-compared with the changed folder. The entry
 					// may still carry "|name|options", and no environment variables are expanded
 					// in it.
-					num1 = 0;
-					while (num1 < CFG.SourceFolders.Length)
+					iLoop = 0;
+					while (iLoop < CFG.SourceFolders.Length)
 					{
-						if (CFG.SourceFolders[num1].Length < str.Length ||
-							CFG.SourceFolders[num1].Substring(0, str.Length) != str)
+						if (CFG.SourceFolders[iLoop].Length < sFolder.Length ||
+							CFG.SourceFolders[iLoop].Substring(0, sFolder.Length) != sFolder)
 						{
-							num1++;
+							iLoop++;
 						}
 						else
 						{
-							flag = true;
-							num1++;
+							bFound = true;
+							iLoop++;
 						}
 					}
 				}
-				num = 3;
-				if (!flag)
+				iStep = 3;
+				if (!bFound)
 				{
-					Log.logText(string.Concat("Ignoring change in folder [", str, "]"));
+					Log.logText(string.Concat("Ignoring change in folder [", sFolder, "]"));
 				}
 				else
 				{
-					num = 4;
+					iStep = 4;
 					// After 5 quiet seconds the menu stops taking input. It is rebuilt only after
 					// 10 quiet seconds; until then the folder goes back in the queue for a later
 					// tick.
@@ -621,7 +614,7 @@ namespace DockFolders
 					}
 					if ((DateTime.Now - this.LastFolderUpdate).TotalSeconds > 10)
 					{
-						Stats.IncreaseCounter("FOLDERCHANGES", (long)1);
+						Stats.IncreaseCounter("FOLDERCHANGES", 1);
 						Log.logText("Rebuilding folders...");
 						this.LoadConfiguration();
 					}
@@ -629,14 +622,14 @@ namespace DockFolders
 					{
 						lock (this.FoldersToReparse)
 						{
-							this.FoldersToReparse.Enqueue(str);
+							this.FoldersToReparse.Enqueue(sFolder);
 						}
 					}
 				}
 			}
 			catch (Exception exception)
 			{
-				Log.logError(exception, string.Concat(new string[] { "ErrInfo=", num.ToString(), " loop=", num1.ToString() }));
+				Log.logError(exception, string.Concat("ErrInfo=", iStep.ToString(), " loop=", iLoop.ToString()));
 				// Nothing in this class ever resets this counter, so the 11th failure in the
 				// process lifetime restarts the application. The mutex is released first so the
 				// new instance can take it.
@@ -678,7 +671,7 @@ namespace DockFolders
 		{
 			try
 			{
-				Stats.IncreaseCounter("LEFTCLICK", (long)1);
+				Stats.IncreaseCounter("LEFTCLICK", 1);
 				Log.logInfo(string.Concat("Executing item [", Item.sItemInfo, "]"));
 				// The menu collapses before the item is executed, so a slow launch does not leave
 				// it open.
@@ -716,7 +709,7 @@ namespace DockFolders
 			{
 				return;
 			}
-			Stats.IncreaseCounter("RIGHTCLICK", (long)1);
+			Stats.IncreaseCounter("RIGHTCLICK", 1);
 			try
 			{
 				ShellContextMenu shellContextMenu = new ShellContextMenu();
@@ -732,19 +725,19 @@ namespace DockFolders
 
 		public void SetTopFolderOptions(string sFolderConfig)
 		{
-			string[] strArrays = sFolderConfig.Split(new Char[] { '|' });
-			string str = "";
-			if (strArrays.Length > 2)
+			string[] FolderParts = sFolderConfig.Split(new Char[] { '|' });
+			string sOptions = "";
+			if (FolderParts.Length > 2)
 			{
-				str = strArrays[2];
+				sOptions = FolderParts[2];
 			}
 			// A folder without options gets the defaults, not the last folder's options.
-			this.sFilter = CFG.GetFolderOption(str, "filter", "*.*");
-			this.sOrder = CFG.GetFolderOption(str, "sortby", "name");
+			this.sFilter = CFG.GetFolderOption(sOptions, "filter", "*.*");
+			this.sOrder = CFG.GetFolderOption(sOptions, "sortby", "name");
 			// A folder limit can lower the item count but never raise it above
 			// iMaxVerticalItems.
-			this.iVerticalLitems = Math.Min(int.Parse(CFG.GetFolderOption(str, "limit", this.iMaxVerticalItems.ToString())), this.iMaxVerticalItems);
-			this.bShowMore = CFG.GetFolderOption(str, "showmore", "true") == "true";
+			this.iVerticalLitems = Math.Min(int.Parse(CFG.GetFolderOption(sOptions, "limit", this.iMaxVerticalItems.ToString())), this.iMaxVerticalItems);
+			this.bShowMore = CFG.GetFolderOption(sOptions, "showmore", "true") == "true";
 		}
 
 		private void SetFolderOptions(int iItemIndex)
@@ -764,7 +757,7 @@ namespace DockFolders
 
 		public void AddTopFolderItem(string sFolder, int iParent = -1, string sOptions = "")
 		{
-			int num = base.MenuItems.Count;
+			int iItemsBefore = base.MenuItems.Count;
 			Log.logInfo(string.Concat("-Starting scan of folder [", sFolder, "]"));
 			// Options embedded in the folder string are applied first and then replaced by
 			// sOptions, with defaults used where an option is missing.
@@ -781,14 +774,14 @@ namespace DockFolders
 			this.AddRecursiveFolders(sFolder, iParent, 1);
 			stopwatch.Stop();
 			TimeSpan elapsed = stopwatch.Elapsed;
-			string str = string.Format("{0:00}:{1:00}:{2:00}.{3:00}", new object[] { elapsed.Hours, elapsed.Minutes, elapsed.Seconds, elapsed.Milliseconds / 10 });
+			string sElapsed = string.Format("{0:00}:{1:00}:{2:00}.{3:00}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds, elapsed.Milliseconds / 10);
 			if (!CFG.DynamicLoad)
 			{
-				Log.logInfo(string.Concat("-Total scanning time: ", str, "(", (base.MenuItems.Count - num).ToString(), " items added)"));
+				Log.logInfo(string.Concat("-Total scanning time: ", sElapsed, "(", (base.MenuItems.Count - iItemsBefore).ToString(), " items added)"));
 			}
 			if (this.bSendPerformance && !CFG.DynamicLoad)
 			{
-				Program.Tele.SendTelemetry("Performance", string.Concat("NumItems=", (base.MenuItems.Count - num).ToString(), " LoadTime=", str));
+				Program.Tele.SendTelemetry("Performance", string.Concat("NumItems=", (base.MenuItems.Count - iItemsBefore).ToString(), " LoadTime=", sElapsed));
 			}
 			// A scan slower than 15 seconds cuts both limits by a fifth for later scans. For
 			// example, 20 items become 16 and 5 levels become 4.
@@ -796,7 +789,7 @@ namespace DockFolders
 			{
 				this.iMaxVerticalItems = this.iMaxVerticalItems - this.iMaxVerticalItems / 5;
 				this.iMaxLevels = this.iMaxLevels - this.iMaxLevels / 5;
-				Log.logInfo(string.Concat(new string[] { "Folder parsing too slow. Reducing items to ", this.iMaxVerticalItems.ToString(), " and levels to ", this.iMaxLevels.ToString() }));
+				Log.logInfo(string.Concat("Folder parsing too slow. Reducing items to ", this.iMaxVerticalItems.ToString(), " and levels to ", this.iMaxLevels.ToString()));
 			}
 			base.CalculatePositions(0);
 			if (!CFG.DynamicLoad)
