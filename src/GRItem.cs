@@ -75,13 +75,10 @@ public class GRItem : TreeItem
 
         this.SetEffects(6, 6, 6);
 
-        string tempStr = sFile;
-        sItemInfo = tempStr;
+        sItemInfo = sFile;
         sLabel = sTextLabel;
 
-        string tempStr2 = sTextLabel;
-
-        sItemLabel = tempStr2;
+        sItemLabel = sTextLabel;
         iItemIcon = useicon;
         iParent = -1;
         iLevel = 0;
@@ -471,7 +468,7 @@ public class GRItem : TreeItem
         // Draw
         if (fRotation != 0.0f)
         {
-            f = GFuncs.RotateImage(f, (float)fRotation, this.CurrentDress.RotationPoint);
+            f = GFuncs.RotateImage(f, fRotation, this.CurrentDress.RotationPoint);
         }
         gc.DrawImageUnscaled(f, new Point(x, y));
 

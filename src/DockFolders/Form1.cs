@@ -106,7 +106,7 @@ namespace DockFolders
             // Inflate and deflate share one SoundPlayer instance.
             DockMenu.sndInflate = sndplayr;
             DockMenu.sndDeflate = sndplayr;
-            DockMenu.sndError = new SoundPlayer(Properties.Resources.error); ;
+            DockMenu.sndError = new SoundPlayer(Properties.Resources.error);
 
             Timer main_timer = new Timer();
 
