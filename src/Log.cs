@@ -121,16 +121,16 @@ public static class Log
                 Directory.CreateDirectory(Config.FilePath);
                 // The file is reopened for every line, so a file deleted by CropFile is recreated
                 // by the next line.
-                long tam;
+                long lSize;
                 using (var f = File.AppendText(sFullpath))
                 {
                     f.WriteLine(sLine);
                     f.Flush();
                     // Size after this line is written; CropFile compares it against iCropSize.
-                    tam = f.BaseStream.Length;
+                    lSize = f.BaseStream.Length;
                 }
                 if (Config.bAutoCrop)
-                    CropFile(sFullpath, tam);
+                    CropFile(sFullpath, lSize);
                 if (Config.iReportToServer > 0)
                 {
                     // With iReportToServer at 1 only error and warning lines go out; any value
@@ -220,7 +220,7 @@ public static class Log
     {
         int i, crc = 0;
         for (i = 0; i < s.Length; i++)
-            crc += (int)s[i];
+            crc += s[i];
         crc %= 0x100;
         return (crc.ToString("X"));
     }
@@ -397,10 +397,10 @@ public static class Log
         }
     }
 
-    public static void SetLogLevel(global::Log.Config.LogLevels Level)
+    public static void SetLogLevel(Config.LogLevels Level)
     {
         Log.Config.LogLevel=Level;
-        if (Log.Config.LogLevel >= global::Log.Config.LogLevels.Intensive)
+        if (Log.Config.LogLevel >= Config.LogLevels.Intensive)
         {
             // At Intensive the crop size is three times the default, however often the level is
             // set.
@@ -409,7 +409,7 @@ public static class Log
         logInfo("Log level set to "+Level.ToString());
     }
 
-    public static global::Log.Config.LogLevels GetLogLevel()
+    public static Config.LogLevels GetLogLevel()
     {
         return Log.Config.LogLevel;
     }
@@ -417,7 +417,7 @@ public static class Log
     public static void SetDefaultValues()
     {
         Config.bEnableUDP = false;
-        Config.LogLevel = global::Log.Config.LogLevels.Intensive;
+        Config.LogLevel = Config.LogLevels.Intensive;
         Config.iUDPPort = 7777;
         Config.sDestinationAddress  = "127.0.0.1";
 
