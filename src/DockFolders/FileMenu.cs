@@ -250,7 +250,7 @@ namespace DockFolders
 			{
 				// Any IO or access error drops the rest of this folder and only logs it. Items
 				// already added stay in the menu.
-				Log.logWarning(string.Concat("Problem processing folder [", sFolder, "] -> ", exception.Message));
+				Log.logWarning("Problem processing folder [" + sFolder + "] -> " + exception.Message);
 			}
 		}
 
@@ -364,7 +364,7 @@ namespace DockFolders
 				{
 					continue;
 				}
-				Log.logText(string.Concat("Item ignored cause is in ignore list [", sFullPathName, "]"));
+				Log.logText("Item ignored cause is in ignore list [" + sFullPathName + "]");
 				return false;
 			}
 			return true;
@@ -443,7 +443,7 @@ namespace DockFolders
 					}
 					catch (Exception exception)
 					{
-						Log.logError(exception, string.Concat("FolderIndex=", i.ToString()));
+						Log.logError(exception, "FolderIndex=" + i.ToString());
 					}
 				}
 				// Favourites are added after the folders, so folder entries keep indexes 0..n-1.
@@ -501,7 +501,7 @@ namespace DockFolders
 			this.iDefaultFolderIcon = this.FolderIconList.Keys.ToList().IndexOf("folder1");
 			resourceSet.Close();
 			resourceManager.ReleaseAllResources();
-			Log.logText(string.Concat("icons found=", iCount.ToString()));
+			Log.logText("icons found=" + iCount.ToString());
 		}
 
 		private void OnFolderChange(object sender, FileSystemEventArgs e)
@@ -527,7 +527,7 @@ namespace DockFolders
 			{
 				if (!this.FoldersToReparse.Contains(directoryName))
 				{
-					Log.logText(string.Concat("Folder change detected in file [", e.FullPath, "]"));
+					Log.logText("Folder change detected in file [" + e.FullPath + "]");
 					this.FoldersToReparse.Enqueue(directoryName);
 				}
 			}
@@ -600,7 +600,7 @@ namespace DockFolders
 				iStep = 3;
 				if (!bFound)
 				{
-					Log.logText(string.Concat("Ignoring change in folder [", sFolder, "]"));
+					Log.logText("Ignoring change in folder [" + sFolder + "]");
 				}
 				else
 				{
@@ -629,7 +629,7 @@ namespace DockFolders
 			}
 			catch (Exception exception)
 			{
-				Log.logError(exception, string.Concat("ErrInfo=", iStep.ToString(), " loop=", iLoop.ToString()));
+				Log.logError(exception, "ErrInfo=" + iStep.ToString() + " loop=" + iLoop.ToString());
 				// Nothing in this class ever resets this counter, so the 11th failure in the
 				// process lifetime restarts the application. The mutex is released first so the
 				// new instance can take it.
@@ -672,7 +672,7 @@ namespace DockFolders
 			try
 			{
 				Stats.IncreaseCounter("LEFTCLICK", 1);
-				Log.logInfo(string.Concat("Executing item [", Item.sItemInfo, "]"));
+				Log.logInfo("Executing item [" + Item.sItemInfo + "]");
 				// The menu collapses before the item is executed, so a slow launch does not leave
 				// it open.
 				base.Collapse();
@@ -719,7 +719,7 @@ namespace DockFolders
 			}
 			catch (Exception exception)
 			{
-				Log.logError(exception, string.Concat("ItemInfo=[", Item.sItemInfo, "]"));
+				Log.logError(exception, "ItemInfo=[" + Item.sItemInfo + "]");
 			}
 		}
 
@@ -758,7 +758,7 @@ namespace DockFolders
 		public void AddTopFolderItem(string sFolder, int iParent = -1, string sOptions = "")
 		{
 			int iItemsBefore = base.MenuItems.Count;
-			Log.logInfo(string.Concat("-Starting scan of folder [", sFolder, "]"));
+			Log.logInfo("-Starting scan of folder [" + sFolder + "]");
 			// Options embedded in the folder string are applied first and then replaced by
 			// sOptions, with defaults used where an option is missing.
 			this.SetTopFolderOptions(sFolder);
@@ -777,11 +777,11 @@ namespace DockFolders
 			string sElapsed = string.Format("{0:00}:{1:00}:{2:00}.{3:00}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds, elapsed.Milliseconds / 10);
 			if (!CFG.DynamicLoad)
 			{
-				Log.logInfo(string.Concat("-Total scanning time: ", sElapsed, "(", (base.MenuItems.Count - iItemsBefore).ToString(), " items added)"));
+				Log.logInfo("-Total scanning time: " + sElapsed + "(" + (base.MenuItems.Count - iItemsBefore).ToString() + " items added)");
 			}
 			if (this.bSendPerformance && !CFG.DynamicLoad)
 			{
-				Program.Tele.SendTelemetry("Performance", string.Concat("NumItems=", (base.MenuItems.Count - iItemsBefore).ToString(), " LoadTime=", sElapsed));
+				Program.Tele.SendTelemetry("Performance", "NumItems=" + (base.MenuItems.Count - iItemsBefore).ToString() + " LoadTime=" + sElapsed);
 			}
 			// A scan slower than 15 seconds cuts both limits by a fifth for later scans. For
 			// example, 20 items become 16 and 5 levels become 4.
@@ -789,7 +789,7 @@ namespace DockFolders
 			{
 				this.iMaxVerticalItems = this.iMaxVerticalItems - this.iMaxVerticalItems / 5;
 				this.iMaxLevels = this.iMaxLevels - this.iMaxLevels / 5;
-				Log.logInfo(string.Concat("Folder parsing too slow. Reducing items to ", this.iMaxVerticalItems.ToString(), " and levels to ", this.iMaxLevels.ToString()));
+				Log.logInfo("Folder parsing too slow. Reducing items to " + this.iMaxVerticalItems.ToString() + " and levels to " + this.iMaxLevels.ToString());
 			}
 			base.CalculatePositions(0);
 			if (!CFG.DynamicLoad)
@@ -802,7 +802,7 @@ namespace DockFolders
 
 		private void SubscribeToFolder(string sFolder)
 		{
-			Log.logInfo(string.Concat("Enabling folder watch for folder [", sFolder, "]..."));
+			Log.logInfo("Enabling folder watch for folder [" + sFolder + "]...");
 			FileSystemWatcher fileSystemWatcher = new FileSystemWatcher(sFolder)
 			{
 				NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Attributes | NotifyFilters.CreationTime | NotifyFilters.Security
