@@ -159,8 +159,8 @@ public class LogTests
         Log.Config.LogLevel = Log.Config.LogLevels.Minimum;
         Log.logWarning("warning at minimum");
         Log.logError("error at minimum");
-        Assert.True(TestEnv.WaitFor(() => File.Exists(sFile) && File.ReadAllText(sFile).Contains("error at minimum")));
-        string sText = File.ReadAllText(sFile);
+        Assert.True(TestEnv.WaitFor(() => TestEnv.ReadShared(sFile).Contains("error at minimum")));
+        string sText = TestEnv.ReadShared(sFile);
         Assert.Contains("[info]", sText);
         Assert.DoesNotContain("text at high", sText);
         Assert.DoesNotContain("warning at minimum", sText);
@@ -177,9 +177,9 @@ public class LogTests
         Log.Config.iCropSize = 300;
         for (int i = 0; i < 13; i++)
             Log.logInfo("line " + i + " " + new string('x', 80));
-        Assert.True(TestEnv.WaitFor(() => File.Exists(sFile) && File.ReadAllText(sFile).Contains("line 12 ")));
-        Assert.True(new FileInfo(sFile).Length <= 300);
-        Assert.DoesNotContain("line 0 ", File.ReadAllText(sFile));
+        Assert.True(TestEnv.WaitFor(() => TestEnv.ReadShared(sFile).Contains("line 12 ")));
+        Assert.True(TestEnv.ReadShared(sFile).Length <= 300);
+        Assert.DoesNotContain("line 0 ", TestEnv.ReadShared(sFile));
 
         // Setting Intensive again and again keeps a crop size that holds the log.
         Log.Config.iCropSize = iCropSize;
@@ -187,7 +187,7 @@ public class LogTests
             Log.SetLogLevel(Log.Config.LogLevels.Intensive);
         Log.Config.LogLevel = Log.Config.LogLevels.High;
         Log.logInfo("after the levels");
-        Assert.True(TestEnv.WaitFor(() => File.Exists(sFile) && File.ReadAllText(sFile).Contains("after the levels")));
+        Assert.True(TestEnv.WaitFor(() => TestEnv.ReadShared(sFile).Contains("after the levels")));
         Log.Config.iCropSize = iCropSize;
     }
 }

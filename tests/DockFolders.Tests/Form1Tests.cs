@@ -19,7 +19,9 @@ public class Form1Tests
 
     static Form1 Start(string sFolders, string sOptions)
     {
-        TestEnv.WriteSettings("{ \"SourceFolders\": [" + sFolders + "], \"EnableFavorites\": false, \"LoadOnStartup\": false" + sOptions + " }");
+        // No sound: Mono's ALSA player hands ALSA a 4-byte slot for an 8-byte period size, and
+        // the memory it overwrites now and then crashes or hangs the test host.
+        TestEnv.WriteSettings("{ \"SourceFolders\": [" + sFolders + "], \"EnableFavorites\": false, \"LoadOnStartup\": false, \"Sound\": false" + sOptions + " }");
         return new Form1();
     }
 

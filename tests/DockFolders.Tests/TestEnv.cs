@@ -144,6 +144,19 @@ static class TestEnv
         return condition();
     }
 
+    /// <summary>
+    /// The text of a file that the log's writer thread may write or delete meanwhile, read by
+    /// another process: Mono keeps the share mode of a file's first opener until all its handles
+    /// close, so a reader in this process can make the log's next append fail.
+    /// </summary>
+    public static string ReadShared(string sFile)
+    {
+        Process p = Process.Start(new ProcessStartInfo("cat", "\"" + sFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+        string sText = p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
+        return sText;
+    }
+
     public static string[] OpenedFiles()
     {
         return File.Exists(Opened) ? File.ReadAllLines(Opened) : new string[0];
