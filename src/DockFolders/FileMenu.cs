@@ -384,10 +384,7 @@ namespace DockFolders
 			{
 				this.Sugestions.Clear();
 			}
-			lock (this.FoldersToReparse)
-			{
-				this.FoldersToReparse.Clear();
-			}
+			// DeleteAllSubscriptions also empties the reparse queue, under its lock.
 			this.DeleteAllSubscriptions();
 			int iFolderIcon = this.iDefaultFolderIcon;
 			bool bRC = false;
